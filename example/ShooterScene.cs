@@ -261,7 +261,7 @@ public class ShooterScene
     static AudioClip Clip(string name) => new AudioClip { name = name };
 
     /// <summary>
-    /// Runs one typed command, then one frame. False when the game is to end.
+    /// Runs one typed command; a call or a touch is followed by one frame. False when the game is to end.
     /// </summary>
     public bool Do(string line)
     {
@@ -279,17 +279,18 @@ public class ShooterScene
             case "key":
                 Engine.PressKey(Enum.Parse<KeyCode>(argument));
                 break;
-            case "touch":
-                Engine.Touch(Engine.Find(argument), Get<PlayerHealth_1>().GetComponent<Collider>());
-                break;
             case "screen":
                 foreach (string shown in Screen()) Console.WriteLine(shown);
                 break;
+            case "touch":
+                Engine.Touch(Engine.Find(argument), Get<PlayerHealth_1>().GetComponent<Collider>());
+                Engine.Frame();
+                break;
             default:
                 Call(words[0], argument);
+                Engine.Frame();
                 break;
         }
-        Engine.Frame();
         if (Engine.QuitRequested) PlayerPrefs.Save();
         return !Engine.QuitRequested;
     }
