@@ -89,7 +89,7 @@ public class ShooterScene
         guns.gunCatorgarys = Enumerable.Range(0, 9).Select(i => new GunCatorgary
         {
             idGun = i, damage = 20 + 10 * i, BulletInSecond = 5 + i, speed = 10, radius = 1 + .25f * i,
-            audioClip = Clip("gun" + (i + 1)), NumberBullet = i == 0 ? 99999 : 100, DefaultNumberBullet = 100, isBuy = i == 0
+            audioClip = Clip("gun" + (i + 1)), NumberBullet = i == 0 ? 1000000 : 100, DefaultNumberBullet = 100, isBuy = i == 0
         }).ToArray();
         guns.upgradeManager = Upgrade(game, guns);
 
