@@ -17,15 +17,11 @@ public abstract class Play : IDisposable
     protected readonly string data = Directory.CreateTempSubdirectory("shooter").FullName;
     protected ShooterScene scene;
 
-    static string StartServer()
-    {
-        string url = LeaderboardServer.Start("http://127.0.0.1:0").Urls.First();
-        Environment.SetEnvironmentVariable("http_proxy", url);
-        return url;
-    }
+    static string StartServer() => LeaderboardServer.Start("http://127.0.0.1:0").Urls.First();
 
     protected Play()
     {
+        Environment.SetEnvironmentVariable("http_proxy", server);
         foreach (string setting in new[] { "UNITY_OFFLINE", "ADS_READY", "ADS_RESULT", "ADMOB_FAIL", "FB_NEXT", "FB_ID" })
             Environment.SetEnvironmentVariable(setting, null);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data);
