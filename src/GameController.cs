@@ -529,8 +529,9 @@ public class GameController : MonoBehaviour
 
     public void ButtonShareScore_Dialog_HightScore_Onclick()
     {
+        shareManager.ShowToast("Please wait...");
+        StartCoroutine(shareManager.ScreenShotAndSave());
         SoundController.PlaySound(SoundGame.btnClick);
-
     }
 
     #endregion
@@ -658,7 +659,7 @@ public class GameController : MonoBehaviour
 
     public void ExitGame()
     {
-
+        Button_ExitGame_Onclick();
     }
 
     /// <summary>

@@ -47,6 +47,8 @@ public class MenuTests : Play
         Assert.Contains("dialog: DialogExit", Screen);
         Do("GameController.ButtonNo_DialogExit_Onclick");
         Assert.DoesNotContain("dialog: DialogExit", Screen);
+        Do("key A", "GameController.ButtonNo_DialogExit_Onclick", "key Escape");
+        Assert.Contains("dialog: DialogExit", Screen);
         Assert.False(scene.Do("GameController.ButtonYes_DialogExit_Onlick"));
         Assert.Contains("quit", Printed);
     }

@@ -99,13 +99,15 @@ public class SocialTests : Play
         Assert.Contains("open url: https://www.facebook.com/zombieuprisingshooter/", Printed);
     }
 
-    [Fact]
-    public void TheGameOverScreenshotIsSavedAloneAndShared()
+    [Theory]
+    [InlineData("GameController.ButtonShareScore_DialogGameOver_Onclick")]
+    [InlineData("GameController.ButtonShareScore_Dialog_HightScore_Onclick")]
+    public void TheScoreScreenshotIsSavedAloneAndShared(string button)
     {
         string folder = "/mnt/sdcard/ScreenShots/";
         Directory.CreateDirectory(folder);
         File.WriteAllText(folder + "zombie-old.png", "");
-        Do("GameController.ButtonShareScore_DialogGameOver_Onclick", "wait 0.3");
+        Do(button, "wait 0.3");
         string shot = Assert.Single(Directory.GetFiles(folder, "*zombie*"));
         byte[] png = File.ReadAllBytes(shot);
         Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4));
