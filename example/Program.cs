@@ -16,7 +16,8 @@ public static class Program
             }
             catch (Exception e)
             {
-                Console.WriteLine("error: " + (e.InnerException ?? e));
+                Exception cause = e.InnerException ?? e;
+                Console.WriteLine("error: " + cause.GetType().Name + ": " + cause.Message);
             }
         }
         PlayerPrefs.Save();
