@@ -186,7 +186,7 @@ namespace UnityEngine
     }
 
     /// <summary>A real HTTP request: GET, or POST of the form; http_proxy is honoured.</summary>
-    public sealed class WWW : IDisposable
+    public sealed class WWW
     {
         readonly Task request;
         byte[] bytes = new byte[0];
@@ -224,14 +224,9 @@ namespace UnityEngine
 
         internal void Wait() => request.Wait();
 
-        public bool isDone => request.IsCompleted;
         public string error => failure;
         public string text => Encoding.UTF8.GetString(bytes);
         public Texture2D texture => Texture2D.FromImage(bytes);
-
-        public void Dispose()
-        {
-        }
     }
 
     public enum TextureFormat
@@ -347,7 +342,6 @@ namespace UnityEngine
         public bool GetBool(string key) => bools.TryGetValue(key, out bool v) && v;
         public void SetTrigger(string key) => triggers.Add(key);
         public void ResetTrigger(string key) => triggers.Remove(key);
-        public bool GetTrigger(string key) => triggers.Contains(key);
         public void CrossFade(string stateName, float transitionDuration) => state = stateName;
 
         internal override Component CloneFor(GameObject go)
