@@ -61,6 +61,7 @@ public class GameController : MonoBehaviour
     public User user;
 
     float time;
+    float moneyStartRun;
     ShowOptions options;
     private bool isCallFromMainMenue;
     private bool isShowSetting;
@@ -103,7 +104,7 @@ public class GameController : MonoBehaviour
         }
         user = GetUser();
         // ScoreManager.money is the live balance from here on; GameOver works out the coins earned
-        // in a run as the difference from the saved user.Money.
+        // in a run as the difference from the balance that PlayAgain noted when the run started.
         ScoreManager.money = user.Money;
         txtMoneyTop.text = user.Money + "";
         // The saved choice is 0 = touch, 1 = joystick, 2 = joystick plus touch; any other value
@@ -231,8 +232,7 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// Both branches set SETTING. Closing the panel from here leaves the state as SETTING, while
-    /// ButtonCloseOnclick sets it back to INGAME.
+    /// Opening the panel sets SETTING; closing it from here sets INGAME, as ButtonCloseOnclick does.
     /// </summary>
     public void ButtonSettingOnclick()
     {
@@ -247,7 +247,7 @@ public class GameController : MonoBehaviour
         }
         else
         {
-            currentStates = GameStates.SETTING;
+            currentStates = GameStates.INGAME;
             DialogMainMenu.MoveRight(false);
             DialogSetting.IsShowDialogSetting(false);
             isShowSetting = false;
@@ -441,6 +441,7 @@ public class GameController : MonoBehaviour
     {
         if (isCallFromMainMenue)
         {
+            currentStates = GameStates.INGAME;
             DialogMainMenu.Show();
             DialogMainMenu.MoveRight(false);
         }
@@ -677,10 +678,9 @@ public class GameController : MonoBehaviour
             user.HightScore = ScoreManager.score;
         }
 
-        // Coins earned this run are the live balance minus the stored balance, for example 250
-        // live minus 180 saved gives 70. ScoreManager.SetMoney also writes user.Money as coins
-        // come in, so this difference can be lower than the coins actually collected.
-        float money = ScoreManager.money - user.Money;
+        // Coins earned this run are the live balance minus the balance the run started with, for
+        // example 250 live minus 180 at the start gives 70.
+        float money = ScoreManager.money - moneyStartRun;
 
         user.TotalScore += ScoreManager.score;
         user.TotalMoney += money;
@@ -754,6 +754,7 @@ public class GameController : MonoBehaviour
         enemyManager.ResetAllEnemy();
         GameOverManager.isGameOver = false;
         ScoreManager.Reset();
+        moneyStartRun = ScoreManager.money;
         for (int i = 0; i < heartArray.Length; i++)
         {
             heartArray[i].SetActive(false);

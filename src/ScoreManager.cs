@@ -48,9 +48,7 @@ public class ScoreManager : MonoBehaviour
         User user = gameController.GetUser();
         user.Money = money;
         gameController.SaveUser(user);
-        // This cap checks score, not money, so the money text is capped only once the score passes
-        // the limit.
-        if (score > 10000000000)
+        if (money > 10000000000)
         {
             textMoney.text = "9999999999+";
         }
@@ -68,7 +66,7 @@ public class ScoreManager : MonoBehaviour
     public static void SetMoneyWhenBuy(float sc)
     {
         money = sc;
-        if (score > 10000000000)
+        if (money > 10000000000)
         {
             textMoney.text = "9999999999+";
         }

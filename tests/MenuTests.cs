@@ -11,6 +11,7 @@ public class MenuTests : Play
         Assert.Contains("dialog: DialogSetting", Screen);
         Do("GameController.ButtonSettingOnclick");
         Assert.DoesNotContain("dialog: DialogSetting", Screen);
+        Assert.Equal(GameStates.INGAME, State);
         Do("GameController.ButtonSettingOnclick", "GameController.ButtonCloseOnclick");
         Assert.Equal(GameStates.INGAME, State);
         Assert.DoesNotContain("dialog: DialogSetting", Screen);

@@ -88,6 +88,8 @@ public class RunTests : Play
         for (int i = 0; i < 5; i++) Do("ScoreManager.SetScore 2147483647");
         Do("ScoreManager.SetMoney 1");
         Assert.Contains("Score: Score: 9999999999+", Screen);
+        Assert.Contains("MoneyTop: 8", Screen);
+        Do("ScoreManager.SetMoney 20000000000");
         Assert.Contains("MoneyTop: 9999999999+", Screen);
     }
 
@@ -140,18 +142,20 @@ public class RunTests : Play
         string guns = Path.Combine(data, "DataSystem.dat");
         File.Delete(guns);
         StartRun();
-        Do("ScoreManager.SetScore 120", "ScoreManager.SetMoney 30", "wait 1", "PlayerHealth_1.TaskDamage 100", "wait 0.5");
+        Do("ScoreManager.SetScore 120", "touch Coin", "wait 1", "PlayerHealth_1.TaskDamage 100", "wait 0.5");
         Assert.Contains("dialog: DialogGameOver", Screen);
+        Assert.Contains("Money: 50", Screen);
+        Assert.Contains("TotalMoney: 50", Screen);
         Assert.Contains("HightScore: 120", Screen);
         Assert.Contains("TotalScore: 120", Screen);
         Assert.True(File.Exists(guns));
         User user = SavedUser;
-        Assert.Equal(new[] { 120f, 120f, 30f }, new[] { user.HightScore, user.TotalScore, user.Money });
+        Assert.Equal(new[] { 120f, 120f, 50f, 50f }, new[] { user.HightScore, user.TotalScore, user.Money, user.TotalMoney });
         Assert.True(user.TotalTime > 1);
         Assert.Single(Printed, l => l.StartsWith("ad: admob interstitial"));
         for (int run = 0; run < 2; run++)
             Do("GameController.ButtonPlayAgainOnClick", "GameController.ButtonPlayOnclick", "ScoreManager.SetScore 50", "PlayerHealth_1.TaskDamage 100", "wait 0.5");
-        Assert.Equal(new[] { 120f, 220f }, new[] { SavedUser.HightScore, SavedUser.TotalScore });
+        Assert.Equal(new[] { 120f, 220f, 50f }, new[] { SavedUser.HightScore, SavedUser.TotalScore, SavedUser.TotalMoney });
         Assert.Equal(2, Printed.Count(l => l.StartsWith("ad: admob interstitial")));
     }
 

@@ -100,8 +100,10 @@ public class ShopTests : Play
         Assert.Equal(300, SavedUser.Money);
         Do("GameController.ButtonBack_FreeCoins_Onclick");
         Assert.Contains("dialog: DialogMainMenu", Screen);
+        Assert.Equal(GameStates.INGAME, State);
         Do("GameController.ButtonStarOnclick", "GameController.ButtonCatogaryGunOnclick", "GameController.ButtonFreeCoins_DialogUpGrade_Onclick", "GameController.ButtonBack_FreeCoins_Onclick");
         Assert.Contains("dialog: DialogUpgrade", Screen);
+        Assert.Equal(GameStates.START, State);
         Assert.DoesNotContain("dialog: DialogFreeScore", Screen);
     }
 
