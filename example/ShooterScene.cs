@@ -66,7 +66,9 @@ public class ShooterScene
         game.imageButtonPause = game.buttonPause.image;
         game.spritePause = Art("Pause");
         game.spritePlay = Art("Play");
-        game.buttonJocktickShoot = Ui("JoystickShoot", hud);
+        Image joystick = Picture("JoystickShoot", hud);
+        joystick.sprite = Art("Joystick");
+        game.buttonJocktickShoot = joystick.gameObject;
         Script<ScoreManager>(Ui("Score", hud, typeof(Text))).tx = game.txtMoneyTop;
 
         GameObject playerObject = new GameObject("Player", typeof(Animator), typeof(AudioSource), typeof(PlayerMovement), typeof(Collider)) { tag = "Player" };
@@ -310,7 +312,8 @@ public class ShooterScene
     }
 
     /// <summary>
-    /// What the screen shows: the dialogs shown, then every active Text outside a hidden dialog.
+    /// What the screen shows: the dialogs shown, then, outside a hidden dialog, every active Text,
+    /// Slider and Image with a sprite, then the level's enemies and pickups counted by name.
     /// </summary>
     public List<string> Screen()
     {
@@ -318,6 +321,14 @@ public class ShooterScene
             .Select(t => "dialog: " + t.name).ToList();
         foreach (Text text in Engine.Active<Text>())
             if (Shown(text.transform)) lines.Add(text.name + ": " + text.text);
+        foreach (Slider slider in Engine.Active<Slider>())
+            if (Shown(slider.transform)) lines.Add(slider.name + ": " + slider.value);
+        foreach (Image image in Engine.Active<Image>())
+            if (Shown(image.transform) && (image.overrideSprite ?? image.sprite) != null)
+                lines.Add(image.name + ": [" + (image.overrideSprite ?? image.sprite).name + "]");
+        IEnumerable<string> level = Engine.Active<MonoBehaviour>().Where(b => b is EnemyHealth_1 || b is CoinManager || b is HeatManager)
+            .GroupBy(b => b.name).Select(g => g.Key + " " + g.Count());
+        lines.Add("level: " + string.Join(", ", level));
         return lines;
     }
 

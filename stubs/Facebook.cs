@@ -1,8 +1,11 @@
 // Stand-in for the Facebook SDK (sign-in service): no Facebook server is reached. Login logs in a
 // stand-in account whose id, name and email come from FB_ID, FB_NAME and FB_EMAIL; FB_NEXT=cancel
-// or FB_NEXT=error makes the next answer cancelled or an error. Json.Deserialize parses for real.
+// or FB_NEXT=error makes the next answer cancelled or an error. As the SDK keeps a login on the
+// phone, a login is kept in the file FacebookLogin in persistentDataPath, and Init finds it at the
+// next launch; a cancelled or failed login changes nothing. Json.Deserialize parses for real.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json;
 using Facebook.MiniJSON;
@@ -60,6 +63,7 @@ namespace Facebook.Unity
 
         static string Setting(string name, string fallback) => Environment.GetEnvironmentVariable(name) ?? fallback;
         static string Id => Setting("FB_ID", "100001");
+        static string LoginFile => Path.Combine(UnityEngine.Application.persistentDataPath, "FacebookLogin");
 
         /// <summary>The answer, unless FB_NEXT asks for a cancelled or failed one (once).</summary>
         static Result Answer(object body)
@@ -71,17 +75,21 @@ namespace Facebook.Unity
             return new Result { RawResult = JsonSerializer.Serialize(body) };
         }
 
-        /// <summary>A new app session starts logged out.</summary>
+        /// <summary>A new app session starts logged in when an earlier one logged in.</summary>
         public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity)
         {
-            IsLoggedIn = false;
+            IsLoggedIn = File.Exists(LoginFile);
             onInitComplete();
         }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
             Result result = Answer(new Dictionary<string, object> { ["user_id"] = Id, ["granted_permissions"] = permissions.ToArray() });
-            IsLoggedIn = IsLoggedIn || (result.Error == null && !result.Cancelled);
+            if (result.Error == null && !result.Cancelled)
+            {
+                IsLoggedIn = true;
+                File.WriteAllText(LoginFile, Id);
+            }
             callback(result);
         }
 

@@ -73,6 +73,12 @@ public class SocialTests : Play
         Assert.Contains("dialog: DialogMainMenu", Screen);
         Do("wait 0.3");
         Assert.DoesNotContain(Screen, l => l.StartsWith("ItemName"));
+        // At the next launch the player is still logged in: the list shows with no new login.
+        scene.Do("quit");
+        Launch();
+        Do("GameController.ButtonLeaderBoardOnclick", "wait 0.1");
+        Assert.Contains("ItemName: Stand-in Player", Screen);
+        Assert.DoesNotContain(Screen, l => l.StartsWith("Info:") || l.StartsWith("ButtonLogin"));
     }
 
     [Fact]
