@@ -323,9 +323,11 @@ public class ShooterScene
             if (Shown(text.transform)) lines.Add(text.name + ": " + text.text);
         foreach (Slider slider in Engine.Active<Slider>())
             if (Shown(slider.transform)) lines.Add(slider.name + ": " + slider.value);
-        foreach (Image image in Engine.Active<Image>())
-            if (Shown(image.transform) && (image.overrideSprite ?? image.sprite) != null)
-                lines.Add(image.name + ": [" + (image.overrideSprite ?? image.sprite).name + "]");
+        foreach (Image image in Engine.Active<Image>().Where(i => Shown(i.transform)))
+        {
+            Sprite shown = image.overrideSprite ?? image.sprite;
+            if (shown != null) lines.Add(image.name + ": [" + shown.name + "]");
+        }
         IEnumerable<string> level = Engine.Active<MonoBehaviour>().Where(b => b is EnemyHealth_1 || b is CoinManager || b is HeatManager)
             .GroupBy(b => b.name).Select(g => g.Key + " " + g.Count());
         lines.Add("level: " + string.Join(", ", level));
