@@ -5,6 +5,7 @@ using System;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using Facebook.MiniJSON;
+using System.Globalization;
 
 public class FaceBookMananger : MonoBehaviour
 {
@@ -139,7 +140,7 @@ public class FaceBookMananger : MonoBehaviour
 		} else {
 			var dict = Json.Deserialize (result.RawResult) as IDictionary;
 			string name = dict ["name"].ToString ();
-			string email = dict ["email"].ToString ();
+			string email = dict ["email"] + string.Empty;
 			string id = dict ["id"].ToString ();
 			User us = gameController.GetUser ();
 			us.Id = id;
@@ -257,13 +258,13 @@ public class FaceBookMananger : MonoBehaviour
 			if (isShare) {
 				ScoreManager.SetMoney (500);
 				shareManager.ShowToast ("YOU EARNED " + 500 + " COIN");
-				SaveString (Config.KEY_SHARE, DateTime.Today.ToString ());
+				SaveString (Config.KEY_SHARE, DateTime.Today.ToString (CultureInfo.InvariantCulture));
 				isShare = false;
 			}
 			if (isInvite) {
 				ScoreManager.SetMoney (500);
 				shareManager.ShowToast ("YOU EARNED " + 500 + " COIN");
-				SaveString (Config.KEY_INVITE, DateTime.Today.ToString ());
+				SaveString (Config.KEY_INVITE, DateTime.Today.ToString (CultureInfo.InvariantCulture));
 				isInvite = false;
 
 			}
@@ -337,8 +338,8 @@ public class FaceBookMananger : MonoBehaviour
 	void CheckTime ()
 	{
 		DateTime dateNow = DateTime.Today;
-		DateTime daysaveshare = DateTime.Parse (GetString (Config.KEY_SHARE));
-		DateTime daysaveInvite = DateTime.Parse (GetString (Config.KEY_INVITE));
+		DateTime daysaveshare = DateTime.Parse (GetString (Config.KEY_SHARE), CultureInfo.InvariantCulture);
+		DateTime daysaveInvite = DateTime.Parse (GetString (Config.KEY_INVITE), CultureInfo.InvariantCulture);
 		
 
 		if (daysaveshare.CompareTo (dateNow) != -1) {
@@ -361,7 +362,7 @@ public class FaceBookMananger : MonoBehaviour
 	}
 	public int IsSaveDate(string key){
 		DateTime dateNow = DateTime.Today;
-		DateTime daysaveshare = DateTime.Parse (GetString (key));
+		DateTime daysaveshare = DateTime.Parse (GetString (key), CultureInfo.InvariantCulture);
 		return daysaveshare.CompareTo (dateNow);
 	}
 	public bool InternetStatus(){

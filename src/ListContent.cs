@@ -40,7 +40,7 @@ public class ListContent : MonoBehaviour
 	public void PostUserToServer (User user)
 	{
 		countItem = 1;
-		string url = "http://leaderboard.example/game/Index.php";
+		string url = "https://leaderboard.example/game/Index.php";
 		WWWForm form = new WWWForm();
 		form.AddField("id", user.Id);
 		form.AddField("name", user.Name);

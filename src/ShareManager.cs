@@ -110,6 +110,7 @@ public class ShareManager : MonoBehaviour
         texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         texture.Apply();
         var bytes = texture.EncodeToPNG();
+        Destroy(texture);
         string screenshotFilename = Path.Combine(Application.persistentDataPath, name);
         File.WriteAllBytes(screenshotFilename, bytes);
         return screenshotFilename;

@@ -41,6 +41,7 @@ public class ShowGunManager : MonoBehaviour
     public void ChangeShowGun(int c)
     {
         count = c;
+        gunCatorgary = gunCatorgaryList[count];
         SetColorImage();
     }
     public void ButtonNextOnclick()

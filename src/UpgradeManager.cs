@@ -469,13 +469,19 @@ public class UpgradeManager : MonoBehaviour {
             BinaryFormatter binary = new BinaryFormatter();
             binary.Binder = new StringOnlyBinder();
             FileStream file = File.Open(pathFile, FileMode.Open);
-            // Deserialize returns the Base64 string. FromBase64String throws if the text is not
-            // valid Base64.
-            string result = binary.Deserialize(file).ToString();
-            byte[] bytesToDisncode = Convert.FromBase64String(result);
-            string discodedText = Encoding.UTF8.GetString(bytesToDisncode);
-            saveDataGun = JsonUtility.FromJson<SaveData_GunInfo_Json>(discodedText);
-            file.Close();
+            try
+            {
+                // Deserialize returns the Base64 string. FromBase64String throws if the text is not
+                // valid Base64; the file is closed all the same.
+                string result = binary.Deserialize(file).ToString();
+                byte[] bytesToDisncode = Convert.FromBase64String(result);
+                string discodedText = Encoding.UTF8.GetString(bytesToDisncode);
+                saveDataGun = JsonUtility.FromJson<SaveData_GunInfo_Json>(discodedText);
+            }
+            finally
+            {
+                file.Close();
+            }
             LoadDataForSystem();
         }
         yield return new WaitForSeconds(0);

@@ -1,5 +1,6 @@
 // Stand-in for the Facebook SDK (sign-in service): no Facebook server is reached. Login logs in a
-// stand-in account whose id, name and email come from FB_ID, FB_NAME and FB_EMAIL; FB_NEXT=cancel
+// stand-in account whose id, name and email come from FB_ID, FB_NAME and FB_EMAIL; FB_DECLINE=email
+// declines that permission at login, so the profile has no email; FB_NEXT=cancel
 // or FB_NEXT=error makes the next answer cancelled or an error. As the SDK keeps a login on the
 // phone, a login is kept in the file FacebookLogin in persistentDataPath, and Init finds it at the
 // next launch; a cancelled or failed login changes nothing. Json.Deserialize parses for real.
@@ -63,6 +64,7 @@ namespace Facebook.Unity
 
         static string Setting(string name, string fallback) => Environment.GetEnvironmentVariable(name) ?? fallback;
         static string Id => Setting("FB_ID", "100001");
+        static bool Granted(string permission) => !Setting("FB_DECLINE", "").Split(',').Contains(permission);
         static string LoginFile => Path.Combine(UnityEngine.Application.persistentDataPath, "FacebookLogin");
 
         /// <summary>The answer, unless FB_NEXT asks for a cancelled or failed one (once).</summary>
@@ -84,7 +86,7 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
-            Result result = Answer(new Dictionary<string, object> { ["user_id"] = Id, ["granted_permissions"] = permissions.ToArray() });
+            Result result = Answer(new Dictionary<string, object> { ["user_id"] = Id, ["granted_permissions"] = permissions.Where(Granted).ToArray() });
             if (result.Error == null && !result.Cancelled)
             {
                 IsLoggedIn = true;
@@ -95,9 +97,10 @@ namespace Facebook.Unity
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
         {
-            object body = query.StartsWith("/me/picture")
+            Dictionary<string, object> body = query.StartsWith("/me/picture")
                 ? new Dictionary<string, object> { ["data"] = new Dictionary<string, object> { ["url"] = "http://graph.facebook.example/" + Id + "/picture.png" } }
-                : new Dictionary<string, object> { ["id"] = Id, ["name"] = Setting("FB_NAME", "Stand-in Player"), ["email"] = Setting("FB_EMAIL", "player@example.com") };
+                : new Dictionary<string, object> { ["id"] = Id, ["name"] = Setting("FB_NAME", "Stand-in Player") };
+            if (!query.StartsWith("/me/picture") && Granted("email")) body["email"] = Setting("FB_EMAIL", "player@example.com");
             callback(Answer(body));
         }
 

@@ -143,6 +143,11 @@ namespace UnityEngine
             return (T)(Object)copy;
         }
 
+        /// <summary>Frees an asset's engine memory; a stand-in texture holds no pixels, so there is none.</summary>
+        public static void Destroy(Object obj)
+        {
+        }
+
         /// <summary>The first active component of that type.</summary>
         public static Object FindObjectOfType(Type type)
         {

@@ -1,6 +1,7 @@
 // Stand-in for the UnityEngine game engine's services (values, storage, web, media, the phone):
 // not the engine, only the members that src/ calls. Settings are environment variables:
-// UNITY_PERSISTENT_DATA_PATH (the save folder), UNITY_OFFLINE=1 (no internet), http_proxy (for WWW).
+// UNITY_PERSISTENT_DATA_PATH (the save folder), UNITY_OFFLINE=1 (no internet), http_proxy (for WWW),
+// SSL_CERT_FILE (the certificates, PEM, that WWW trusts for https in place of the system's).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,6 +9,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -185,7 +187,7 @@ namespace UnityEngine
         public void AddField(string fieldName, int value) => AddField(fieldName, value.ToString());
     }
 
-    /// <summary>A real HTTP request: GET, or POST of the form; http_proxy is honoured.</summary>
+    /// <summary>A real HTTP request: GET, or POST of the form; http_proxy and SSL_CERT_FILE are honoured.</summary>
     public sealed class WWW
     {
         readonly Task request;
@@ -204,9 +206,17 @@ namespace UnityEngine
         async Task Send(string url, WWWForm form)
         {
             string proxy = Environment.GetEnvironmentVariable("http_proxy");
-            HttpClientHandler handler = new HttpClientHandler { UseProxy = proxy != null, Proxy = proxy == null ? null : new WebProxy(proxy) };
+            SocketsHttpHandler handler = new SocketsHttpHandler { UseProxy = proxy != null, Proxy = proxy == null ? null : new WebProxy(proxy) };
+            string roots = Environment.GetEnvironmentVariable("SSL_CERT_FILE");
             try
             {
+                if (roots != null)
+                {
+                    // Set here too: the native library sees only the variable the process started with.
+                    X509ChainPolicy trust = new X509ChainPolicy { TrustMode = X509ChainTrustMode.CustomRootTrust, RevocationMode = X509RevocationMode.NoCheck };
+                    trust.CustomTrustStore.ImportFromPemFile(roots);
+                    handler.SslOptions.CertificateChainPolicy = trust;
+                }
                 using (HttpClient client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(10) })
                 using (HttpResponseMessage answer = form == null
                     ? await client.GetAsync(url)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -9,22 +10,27 @@ using Xunit;
 
 /// <summary>
 /// Each test launches the scene as the example does, in its own persistentDataPath; the
-/// leaderboard stand-in runs on loopback and WWW reaches it through http_proxy.
+/// leaderboard stand-in runs on loopback and WWW reaches it through http_proxy, trusting its
+/// certificate through SSL_CERT_FILE.
 /// </summary>
 public abstract class Play : IDisposable
 {
+    static readonly string certificate = Path.Combine(Directory.CreateTempSubdirectory("leaderboard").FullName, "leaderboard.pem");
     static readonly string server = StartServer();
     protected readonly string data = Directory.CreateTempSubdirectory("shooter").FullName;
     protected ShooterScene scene;
 
-    static string StartServer() => LeaderboardServer.Start("http://127.0.0.1:0").Urls.First();
+    static string StartServer() => LeaderboardServer.Start("http://127.0.0.1:0", certificate).Urls.First();
 
     protected Play()
     {
         Environment.SetEnvironmentVariable("http_proxy", server);
-        foreach (string setting in new[] { "UNITY_OFFLINE", "ADS_READY", "ADS_RESULT", "ADMOB_FAIL", "FB_NEXT", "FB_ID" })
+        Environment.SetEnvironmentVariable("SSL_CERT_FILE", certificate);
+        foreach (string setting in new[] { "UNITY_OFFLINE", "ADS_READY", "ADS_RESULT", "ADMOB_FAIL", "FB_NEXT", "FB_ID", "FB_DECLINE" })
             Environment.SetEnvironmentVariable(setting, null);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data);
+        // A test that needs the phone's own date format sets it; the others run without one.
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Launch();
     }
 

@@ -88,6 +88,10 @@ public class ShopTests : Play
         Assert.Equal("gun1", shooter.gunAudio.clip.name);
         Assert.Equal(new Color(.6f, .6f, .6f), show.imagePrevious.color);
         Assert.Equal(Color.white, show.imageNext.color);
+        // Changing the shown gun directly shows that gun's bullets too.
+        Do("ShowGunManager.ChangeShowGun 2");
+        Assert.Same(show.spriteGun[2], show.imageShowGun.sprite);
+        Assert.Contains("GunBullets: 100", Screen);
     }
 
     [Fact]

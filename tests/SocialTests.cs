@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -11,6 +12,9 @@ public class SocialTests : Play
     [Fact]
     public void SharingAndInvitingLogInAndPay500OnceADay()
     {
+        // On a phone set to a day-first date format.
+        CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+        Launch();
         Do("GameController.ButtonFreeCoins_DialogMainMenu_Onclick", "GameController.ButtonShareLink_Onclick");
         User user = SavedUser;
         Assert.Equal(new[] { "100001", "Stand-in Player", "player@example.com" }, new[] { user.Id, user.Name, user.Email });
@@ -58,6 +62,8 @@ public class SocialTests : Play
     public void TheLeaderboardPostsAfterLoginShowsTheRankAndTheTopListAndClearsOnBack()
     {
         Environment.SetEnvironmentVariable("FB_ID", Guid.NewGuid().ToString());
+        // The player declines the email permission: the profile comes without an email.
+        Environment.SetEnvironmentVariable("FB_DECLINE", "email");
         Do("GameController.ButtonLeaderBoardOnclick");
         Assert.Contains("dialog: DialogHightScore", Screen);
         Assert.Contains("Info: Log in with Facebook to see the leaderboard", Screen);
@@ -65,6 +71,7 @@ public class SocialTests : Play
         Do("GameController.ButtonLogin_Dialog_HightScore_Onlick", "wait 0.1");
         int top = SavedUser.Top;
         Assert.True(top >= 1);
+        Assert.Equal("", SavedUser.Email);
         Assert.Contains("Top: Top: " + top, Screen);
         Assert.Contains("activity indicator: off", Printed);
         Assert.Contains(Printed, l => l.StartsWith("toast: Top ") && l.EndsWith(" Highest Scores"));
