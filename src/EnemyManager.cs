@@ -115,7 +115,7 @@ public class EnemyManager : MonoBehaviour
 	{
 		GameObject[] gameobjects = new GameObject[item.SumEnemy];
 		for (int i=0; i<item.SumEnemy; i++) {
-			GameObject newEnemy = (GameObject)Instantiate (item.objectEnemy, spawnPoint.position, spawnPoint.rotation);
+			GameObject newEnemy = Instantiate (item.objectEnemy, spawnPoint.position, spawnPoint.rotation);
 			newEnemy.SetActive (false);
 			gameobjects [i] = newEnemy;
 		}

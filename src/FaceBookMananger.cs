@@ -321,8 +321,7 @@ public class FaceBookMananger : MonoBehaviour
 		byte[] bytes = System.Text.Encoding.UTF8.GetBytes("4/13/2016 12:00:00 AM");
 		string myString = System.Convert.ToBase64String(bytes);
 		byte[] base64Bytes = System.Convert.FromBase64String(PlayerPrefs.GetString(key,myString));
-		 string  newName = System.Text.Encoding.UTF8.GetString(base64Bytes);
-		return newName;
+		return System.Text.Encoding.UTF8.GetString(base64Bytes);
 	}
 	/// <summary>
 	/// need to save data ascii

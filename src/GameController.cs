@@ -83,14 +83,12 @@ public class GameController : MonoBehaviour
         coinArray = new GameObject[6];
         for (int i = 0; i < heartArray.Length; i++)
         { 
-            GameObject _heart = Instantiate(Heart) as GameObject;
-            heartArray[i] = _heart;
+            heartArray[i] = Instantiate(Heart);
             heartArray[i].SetActive(false);
         }
         for (int i = 0; i < coinArray.Length; i++)
         {
-            GameObject _coin = Instantiate(Coin) as GameObject;
-            coinArray[i] = _coin;
+            coinArray[i] = Instantiate(Coin);
             coinArray[i].SetActive(false);
         }
 
@@ -708,8 +706,7 @@ public class GameController : MonoBehaviour
     {
         byte[] data = System.Convert.FromBase64String(PlayerPrefs.GetString(Config.KEY, Config.json));
         string jsonScore = System.Text.Encoding.UTF8.GetString(data);
-        User saveUser = JsonUtility.FromJson<User>(jsonScore);
-        return saveUser;
+        return JsonUtility.FromJson<User>(jsonScore);
 
     }
     public void SaveUser(User user)
@@ -724,8 +721,7 @@ public class GameController : MonoBehaviour
     
     public int CheckChooseControl()
     {
-        int choose = PlayerPrefs.GetInt(Config.KEY_TOUCH_TO_FIRE, 2);
-        return choose;
+        return PlayerPrefs.GetInt(Config.KEY_TOUCH_TO_FIRE, 2);
     }
 
     /// <summary>

@@ -26,7 +26,7 @@ public class ListContent : MonoBehaviour
 		itemList.SetActive(false);
 		listItemList.Add(itemList);
 		for (int i = 1; i < 200; i++) {
-			GameObject item = Instantiate(itemList) as GameObject;
+			GameObject item = Instantiate(itemList);
 			item.transform.SetParent(itemList.transform.parent);
 			item.SetActive(false);
 			listItemList.Add(item);
