@@ -165,7 +165,7 @@ public class ShooterScene
         Script<DialogNotificaltion>(upgrade.gameDialogPopup).txtNotification = Label("Notification", upgrade.gameDialogPopup);
         upgrade.gameDialogPopup.SetActive(false);
         // Costs start at 100 and double with each step; every stat stops at 50 percent.
-        upgrade.gunInfos = Enumerable.Range(0, 9).Select(i => new GunIfo
+        upgrade.gunInfos = Enumerable.Range(0, 9).Select(i => new GunInfo
         {
             CostGun = 1000 * i, CostDamage = 100, CostRadius = 100, CostTimeBetweenBullet = 100, CostNumberBullets = 200,
             maxPercentDamage = 50, maxPercentRadius = 50, maxPercentimeBetweenBullet = 50

@@ -12,7 +12,7 @@ using System.Text;
 /// and percent progress exist only here.
 /// </summary>
 [Serializable]
-public class GunIfo
+public class GunInfo
 {
     public int CostGun;
     public int idGun;
@@ -36,7 +36,7 @@ public class GunIfo
 [System.Serializable]
 public class SaveData_GunInfo_Json
 {
-    public GunIfo[] result;
+    public GunInfo[] result;
 }
 public class UpgradeManager : MonoBehaviour {
     public GameController gameController;
@@ -78,7 +78,7 @@ public class UpgradeManager : MonoBehaviour {
     /// <summary>
     /// Indexed by idGun from 0 to 8. Navigation and SetColorButton assume exactly nine guns.
     /// </summary>
-    public GunIfo[] gunInfos = new GunIfo[9];
+    public GunInfo[] gunInfos = new GunInfo[9];
     private GunCatorgary[] gunCatorgarys;
     string namefile = "DataSystem.dat";
     private SaveData_GunInfo_Json saveDataGun;
@@ -120,7 +120,7 @@ public class UpgradeManager : MonoBehaviour {
         colorPrevious = btnPrevious.GetComponent<Image>().color;
         colorNext = btnNext.GetComponent<Image>().color;
         saveDataGun = new SaveData_GunInfo_Json();
-        saveDataGun.result = new GunIfo[gunCatorgarys.Length];
+        saveDataGun.result = new GunInfo[gunCatorgarys.Length];
         if (File.Exists(pathFile))
         {          
           // LoadData runs synchronously up to its first yield, so the saved values are applied
@@ -166,7 +166,7 @@ public class UpgradeManager : MonoBehaviour {
     /// Runs after a one-frame yield. A stat at or past its max percent hides its cost and shows the
     /// max sprite.
     /// </summary>
-    IEnumerator SetSpriteMaxFor_Button(GunIfo guninfo)
+    IEnumerator SetSpriteMaxFor_Button(GunInfo guninfo)
     {
         yield return new WaitForSeconds(0);
         Debug.Log("Damage");
@@ -208,7 +208,7 @@ public class UpgradeManager : MonoBehaviour {
     {
         if (id >=0)
         {
-            GunIfo guninfo = gunInfos[id];
+            GunInfo guninfo = gunInfos[id];
             
             // Gun 0 is shown with unlimited bullets. It has no add-bullet button, and the upgrade
             // panel's left offset moves from xDefaul to xCenter.
@@ -242,7 +242,7 @@ public class UpgradeManager : MonoBehaviour {
             StartCoroutine(SetSpriteMaxFor_Button(guninfo));
         }
     }
-    void SetActiveObj_Isbuy(GunIfo gun)
+    void SetActiveObj_Isbuy(GunInfo gun)
     {
         if (gun.isBuy)
         {
@@ -400,15 +400,15 @@ public class UpgradeManager : MonoBehaviour {
     public void ButtonBuyOnclick()
     {
         SoundController.PlaySound(SoundGame.btnClick);
-        GunIfo gunInfos = this.gunInfos[idGun];
-        float a = ScoreManager.money - gunInfos.CostGun;
+        GunInfo gunInfo = gunInfos[idGun];
+        float a = ScoreManager.money - gunInfo.CostGun;
         if (a>=0)
         {         
             isPressButtonBuy = true;
-            gunInfos.isBuy = true;         
+            gunInfo.isBuy = true;         
             gunCatorgarys[idGun].isBuy = true;        
-            SetActiveObj_Isbuy(gunInfos);
-            StartCoroutine(Buy(gunInfos.CostGun));
+            SetActiveObj_Isbuy(gunInfo);
+            StartCoroutine(Buy(gunInfo.CostGun));
         }
         else
         {
@@ -493,21 +493,21 @@ public class UpgradeManager : MonoBehaviour {
         gunInfos = saveDataGun.result;      
         for (int i = 0; i < gunInfos.Length; i++)
         {
-            GunIfo gunIf_Json = gunInfos[i];
-            gunCatorgarys[i].idGun = gunIf_Json.idGun;
-            gunCatorgarys[i].damage = gunIf_Json.damage;
-            gunCatorgarys[i].radius = gunIf_Json.radius;
-            gunCatorgarys[i].BulletInSecond = gunIf_Json.BulletInSecond;           
-            gunCatorgarys[i].isBuy = gunIf_Json.isBuy;
+            GunInfo gunInfo = gunInfos[i];
+            gunCatorgarys[i].idGun = gunInfo.idGun;
+            gunCatorgarys[i].damage = gunInfo.damage;
+            gunCatorgarys[i].radius = gunInfo.radius;
+            gunCatorgarys[i].BulletInSecond = gunInfo.BulletInSecond;           
+            gunCatorgarys[i].isBuy = gunInfo.isBuy;
             // A saved count of 100 or less is replaced in gunInfos by the category's
             // DefaultNumberBullet. Larger counts are copied to the category.
-            if (gunIf_Json.NumberBullet <= 100)
+            if (gunInfo.NumberBullet <= 100)
             {
-                gunIf_Json.NumberBullet = gunCatorgarys[i].DefaultNumberBullet;
+                gunInfo.NumberBullet = gunCatorgarys[i].DefaultNumberBullet;
             }
             else
             {
-                gunCatorgarys[i].NumberBullet = gunIf_Json.NumberBullet;
+                gunCatorgarys[i].NumberBullet = gunInfo.NumberBullet;
             }
             
         }
