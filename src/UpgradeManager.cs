@@ -215,15 +215,15 @@ public class UpgradeManager : MonoBehaviour {
             if (id > 0)
             {
                 textNumberBullet.text = "Bullets: " + guninfo.NumberBullet;
-                Vector2 a = gameObjectUpgraderCost.GetComponent<RectTransform>().offsetMin;
-                gameObjectUpgraderCost.GetComponent<RectTransform>().offsetMin = new Vector2(xDefaul, a.y);
+                Vector2 offsetMin = gameObjectUpgraderCost.GetComponent<RectTransform>().offsetMin;
+                gameObjectUpgraderCost.GetComponent<RectTransform>().offsetMin = new Vector2(xDefaul, offsetMin.y);
                 buttonAddMoreBullet.gameObject.SetActive(true);
             }
             else
             {
                 textNumberBullet.text = "Bullets: 99999+";
-                Vector2 b = gameObjectUpgraderCost.GetComponent<RectTransform>().offsetMin;
-                gameObjectUpgraderCost.GetComponent<RectTransform>().offsetMin = new Vector2(xCenter, b.y);
+                Vector2 offsetMin = gameObjectUpgraderCost.GetComponent<RectTransform>().offsetMin;
+                gameObjectUpgraderCost.GetComponent<RectTransform>().offsetMin = new Vector2(xCenter, offsetMin.y);
                 buttonAddMoreBullet.gameObject.SetActive(false);
             }
             textCost.text = guninfo.CostGun + "";
@@ -269,13 +269,13 @@ public class UpgradeManager : MonoBehaviour {
         if (gunInfos[idGun].currentPercentDamage < gunInfos[idGun].maxPercentDamage)
         {
             int moneyNeedbuy = gunInfos[idGun].CostDamage;
-            // a is the balance after paying. A negative value goes to the dialog as the shortfall;
-            // for example, money 150 and cost 200 give -50.
-            float a = ScoreManager.money- moneyNeedbuy ;
-            if (a >= 0)
+            // A negative balance after paying goes to the dialog as the shortfall; for example,
+            // money 150 and cost 200 give -50.
+            float moneyAfterBuy = ScoreManager.money- moneyNeedbuy ;
+            if (moneyAfterBuy >= 0)
             {
-                int dame = (maxDamage * 5) / 100;
-                damage = damage + dame;               
+                int damageStep = (maxDamage * 5) / 100;
+                damage = damage + damageStep;               
                 gunCatorgarys[idGun].damage = damage;
                 gunInfos[idGun].damage = damage;
                 // Each step adds 5 percent and doubles the next cost, for example 100, then 200,
@@ -289,7 +289,7 @@ public class UpgradeManager : MonoBehaviour {
             else
             {
                 gameDialogPopup.SetActive(true);
-                gameDialogPopup.GetComponent<DialogNotificaltion>().setText(a);
+                gameDialogPopup.GetComponent<DialogNotificaltion>().setText(moneyAfterBuy);
             }
         }
     }
@@ -300,11 +300,11 @@ public class UpgradeManager : MonoBehaviour {
         if (gunInfos[idGun].currentPercentRadius < gunInfos[idGun].maxPercentRadius)
         {
             int moneyNeedbuy = gunInfos[idGun].CostRadius;
-            float a = ScoreManager.money - moneyNeedbuy;
-            if (a >= 0)
+            float moneyAfterBuy = ScoreManager.money - moneyNeedbuy;
+            if (moneyAfterBuy >= 0)
             {
-                float r = (maxRadius * 5) / 100f;
-                radius = radius + r;
+                float radiusStep = (maxRadius * 5) / 100f;
+                radius = radius + radiusStep;
 
                 gunCatorgarys[idGun].radius = radius;
                 gunInfos[idGun].radius = radius;
@@ -317,7 +317,7 @@ public class UpgradeManager : MonoBehaviour {
             else
             {
                 gameDialogPopup.SetActive(true);
-                gameDialogPopup.GetComponent<DialogNotificaltion>().setText(a);
+                gameDialogPopup.GetComponent<DialogNotificaltion>().setText(moneyAfterBuy);
             }
         }
     }
@@ -329,11 +329,11 @@ public class UpgradeManager : MonoBehaviour {
         if (gunInfos[idGun].currentPercenBulletInSecond < gunInfos[idGun].maxPercentimeBetweenBullet)
         {
             int moneyNeedbuy = gunInfos[idGun].CostTimeBetweenBullet;
-            float a = ScoreManager.money - moneyNeedbuy;
-            if (a >= 0)
+            float moneyAfterBuy = ScoreManager.money - moneyNeedbuy;
+            if (moneyAfterBuy >= 0)
             {
-                float r = (maxBulletInSecond*5)/100f;
-                reload = reload + r;
+                float reloadStep = (maxBulletInSecond*5)/100f;
+                reload = reload + reloadStep;
 
                 gunCatorgarys[idGun].BulletInSecond = reload;
                 gunInfos[idGun].BulletInSecond = reload;
@@ -347,7 +347,7 @@ public class UpgradeManager : MonoBehaviour {
             else
             {
                 gameDialogPopup.SetActive(true);
-                gameDialogPopup.GetComponent<DialogNotificaltion>().setText(a);
+                gameDialogPopup.GetComponent<DialogNotificaltion>().setText(moneyAfterBuy);
             }
         }
     }
@@ -358,8 +358,8 @@ public class UpgradeManager : MonoBehaviour {
     {
         SoundController.PlaySound(SoundGame.btnClick);
         int moneyNeedbuy = gunInfos[idGun].CostNumberBullets;
-        float a = ScoreManager.money - moneyNeedbuy;
-        if (a >= 0)
+        float moneyAfterBuy = ScoreManager.money - moneyNeedbuy;
+        if (moneyAfterBuy >= 0)
         {
             gunCatorgarys[idGun].NumberBullet += 200;
             gunInfos[idGun].NumberBullet += 200;
@@ -369,7 +369,7 @@ public class UpgradeManager : MonoBehaviour {
         else
         {
             gameDialogPopup.SetActive(true);
-            gameDialogPopup.GetComponent<DialogNotificaltion>().setText(a);
+            gameDialogPopup.GetComponent<DialogNotificaltion>().setText(moneyAfterBuy);
         }
     }
     #region run ImageAC
@@ -401,8 +401,8 @@ public class UpgradeManager : MonoBehaviour {
     {
         SoundController.PlaySound(SoundGame.btnClick);
         GunInfo gunInfo = gunInfos[idGun];
-        float a = ScoreManager.money - gunInfo.CostGun;
-        if (a>=0)
+        float moneyAfterBuy = ScoreManager.money - gunInfo.CostGun;
+        if (moneyAfterBuy>=0)
         {         
             isPressButtonBuy = true;
             gunInfo.isBuy = true;         
@@ -413,7 +413,7 @@ public class UpgradeManager : MonoBehaviour {
         else
         {
             gameDialogPopup.SetActive(true);
-            gameDialogPopup.GetComponent<DialogNotificaltion>().setText(a);
+            gameDialogPopup.GetComponent<DialogNotificaltion>().setText(moneyAfterBuy);
         }      
     }
     #endregion
@@ -454,10 +454,10 @@ public class UpgradeManager : MonoBehaviour {
         saveDataGun.result = gunInfos;
         string data = JsonUtility.ToJson(saveDataGun);        
         byte[] bytesToEncode = Encoding.UTF8.GetBytes(data);
-        string endcodText = Convert.ToBase64String(bytesToEncode);
+        string encodedText = Convert.ToBase64String(bytesToEncode);
         BinaryFormatter binary = new BinaryFormatter();
         FileStream file = File.Open(pathFile, FileMode.OpenOrCreate);
-        binary.Serialize(file, endcodText);
+        binary.Serialize(file, encodedText);
         file.Close();
         yield return new WaitForSeconds(0);
     }
@@ -474,9 +474,9 @@ public class UpgradeManager : MonoBehaviour {
                 // Deserialize returns the Base64 string. FromBase64String throws if the text is not
                 // valid Base64; the file is closed all the same.
                 string result = binary.Deserialize(file).ToString();
-                byte[] bytesToDisncode = Convert.FromBase64String(result);
-                string discodedText = Encoding.UTF8.GetString(bytesToDisncode);
-                saveDataGun = JsonUtility.FromJson<SaveData_GunInfo_Json>(discodedText);
+                byte[] bytesToDecode = Convert.FromBase64String(result);
+                string decodedText = Encoding.UTF8.GetString(bytesToDecode);
+                saveDataGun = JsonUtility.FromJson<SaveData_GunInfo_Json>(decodedText);
             }
             finally
             {
