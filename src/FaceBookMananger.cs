@@ -27,12 +27,12 @@ public class FaceBookMananger : MonoBehaviour
 	[HideInInspector]
 	public bool isShowLeaderboard = false;
 	Color colorDefaul;
-	Color cl;
+	Color colorUsed;
 	ListContent listContent;
 	void Start ()
 	{
 		listContent = FindObjectOfType (typeof(ListContent)) as ListContent;
-		cl = new Color (0.6f, 0.6f, 0.6f);
+		colorUsed = new Color (0.6f, 0.6f, 0.6f);
 		colorDefaul = btnLogin.GetComponentInChildren<Image> ().color;
 		FB.Init (OnInitComplete, OnHideUnity);
 		CheckTime ();
@@ -45,7 +45,7 @@ public class FaceBookMananger : MonoBehaviour
 		User u = gameController.GetUser ();
 		HideUI (u.Id);
 		if (FB.IsLoggedIn || u.Id != string.Empty) {
-			ShowIU (u); 
+			ShowUI (u); 
 		}
 	}
 
@@ -67,9 +67,9 @@ public class FaceBookMananger : MonoBehaviour
 		Debug.Log (isGameShown);
 	}
 	/// <summary>
-	/// Shows the I u when login success or not login yet
+	/// Shows the UI when login success or not login yet
 	/// </summary>
-	public void ShowIU (User user)
+	public void ShowUI (User user)
 	{
 		txtName.text = "Name: " + user.Name;
 		txtScore.text = "High Score: " + user.HightScore + string.Empty;
@@ -112,11 +112,11 @@ public class FaceBookMananger : MonoBehaviour
 
 	void Callback_GetURLImage (IGraphResult result)
 	{
-		string resultt;
+		string message;
 		if (result.Error != null) {
-			resultt = "Error Response:\n" + result.Error;
+			message = "Error Response:\n" + result.Error;
 		} else if (!FB.IsLoggedIn) {
-			resultt = "Login cancelled by Player";
+			message = "Login cancelled by Player";
 		} else {
 			IDictionary dict = result.ResultDictionary ["data"] as IDictionary;
 			string url = dict ["url"].ToString ();
@@ -124,7 +124,7 @@ public class FaceBookMananger : MonoBehaviour
 	
 			us.UrlImage = url;
 			gameController.SaveUser (us);
-			ShowIU (us);
+			ShowUI (us);
 		
 		}
 		
@@ -132,11 +132,11 @@ public class FaceBookMananger : MonoBehaviour
 
 	void Callback_GetInfoUser (IGraphResult result)
 	{
-		string resultt;
+		string message;
 		if (result.Error != null) {
-			resultt = "Error Response:\n" + result.Error;
+			message = "Error Response:\n" + result.Error;
 		} else if (!FB.IsLoggedIn) {
-			resultt = "Login cancelled by Player";
+			message = "Login cancelled by Player";
 		} else {
 			var dict = Json.Deserialize (result.RawResult) as IDictionary;
 			string name = dict ["name"].ToString ();
@@ -147,7 +147,7 @@ public class FaceBookMananger : MonoBehaviour
 			us.Name = name;
 			us.Email = email;
 			gameController.SaveUser (us);
-			ShowIU (us);
+			ShowUI (us);
 			HideUI (us.Id);
 			if (isShowLeaderboard) {
 				isShowLeaderboard = false;
@@ -342,8 +342,8 @@ public class FaceBookMananger : MonoBehaviour
 		
 
 		if (daysaveshare.CompareTo (dateNow) != -1) {
-			btnShare.GetComponentInChildren<Image> ().GetComponentInChildren<Text> ().color = cl;
-			btnShare.GetComponentInChildren<Image> ().color = cl;
+			btnShare.GetComponentInChildren<Image> ().GetComponentInChildren<Text> ().color = colorUsed;
+			btnShare.GetComponentInChildren<Image> ().color = colorUsed;
 		} else {
 			btnShare.GetComponentInChildren<Image> ().GetComponentInChildren<Text> ().color = Color.white;
 			btnShare.GetComponentInChildren<Image> ().color = colorDefaul;
@@ -351,8 +351,8 @@ public class FaceBookMananger : MonoBehaviour
 		
 		
 		if (daysaveInvite.CompareTo (dateNow) != -1) {
-			btnInvite.GetComponentInChildren<Image> ().GetComponentInChildren<Text> ().color = cl;
-			btnInvite.GetComponentInChildren<Image> ().color = cl;
+			btnInvite.GetComponentInChildren<Image> ().GetComponentInChildren<Text> ().color = colorUsed;
+			btnInvite.GetComponentInChildren<Image> ().color = colorUsed;
 		} else {
 			btnInvite.GetComponentInChildren<Image> ().GetComponentInChildren<Text> ().color = Color.white;
 			btnInvite.GetComponentInChildren<Image> ().color = colorDefaul;

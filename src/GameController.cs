@@ -272,7 +272,7 @@ public class GameController : MonoBehaviour
             DialogMainMenu.Hidden();
             DialogHightScore.Show();
             User _user = GetUser();
-            faceManager.ShowIU(_user);
+            faceManager.ShowUI(_user);
             // The user is posted to the server only if logged in to Facebook now or already
             // holding a stored Id.
             if (Facebook.Unity.FB.IsLoggedIn || _user.Id != string.Empty)
@@ -560,7 +560,7 @@ public class GameController : MonoBehaviour
             DialogGameOver.Hidden();
             DialogHightScore.Show();
             User _user = GetUser();
-            faceManager.ShowIU(_user);
+            faceManager.ShowUI(_user);
             if (Facebook.Unity.FB.IsLoggedIn || _user.Id != string.Empty)
             {
                 faceManager.isShowLeaderboard = true;

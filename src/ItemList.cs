@@ -14,7 +14,7 @@ public class ItemList : MonoBehaviour
 	public Sprite spriteAvatarDefault;
 
 	/// <summary>
-	/// The avatar comes from UrlImage, else from the Facebook id, as FaceBookMananger.ShowIU does.
+	/// The avatar comes from UrlImage, else from the Facebook id, as FaceBookMananger.ShowUI does.
 	/// </summary>
 	public void ShowItemList (User user)
 	{

@@ -76,7 +76,7 @@ public class ListContent : MonoBehaviour
 			if (user.TotalScore < us.HightScore) {
 				user.TotalScore = us.HightScore;
 			}
-			faceManager.ShowIU (user);
+			faceManager.ShowUI (user);
 			yield return StartCoroutine(ShowListUser (arrUser.result));
 			gameController.SaveUser (user);
 		
