@@ -40,22 +40,22 @@ public class EnemyManager : MonoBehaviour
 		enemyPoolLevels = new EnemyPoolLevel[enemyCatorgaryLevels.Length];
 		for (int i=0;i<enemyCatorgaryLevels.Length;i++) {
 			EnemyCatorgaryLevel cl = enemyCatorgaryLevels [i];
-			EnemyItem[] lv = cl.enemyItems;
+			EnemyItem[] itemArrays = cl.enemyItems;
 			EnemyPoolLevel ep = new EnemyPoolLevel ();
-			for (int j=0; j<lv.Length; j++) {
-				GameObject[] point = InitEnemyForLevel (lv [j], spawnPoints [j]);
-				switch (lv [j].NameEnemy) {
+			for (int j=0; j<itemArrays.Length; j++) {
+				GameObject[] enemies = InitEnemyForLevel (itemArrays [j], spawnPoints [j]);
+				switch (itemArrays [j].NameEnemy) {
 				
 				case "Hellephant":
-					ep.Hellphant = point; 
+					ep.Hellphant = enemies; 
 					break;
 				
 				case "ZomBear":
-					ep.Zombear = point;
+					ep.Zombear = enemies;
 					break;
 				
 				case "Zombunny":
-					ep.Zombunny = point;
+					ep.Zombunny = enemies;
 					break;
 				}
 				
@@ -149,14 +149,14 @@ public class EnemyManager : MonoBehaviour
 		yield return new WaitForSeconds (timeRepeat);
 		while (playerHealth.currentHealth > 0) {
 			if (gameController.GetStatesGame () == GameStates.PLAY) {
-				ExecTem (enemy, nameCatorgaryEnemy);
+				SpawnEnemy (enemy, nameCatorgaryEnemy);
 			}
 			yield return new WaitForSeconds (timeRepeat);
 		}
 	}
 	
 	
-	void ExecTem (GameObject[] enemys, string nameCatorgaryEnemy)
+	void SpawnEnemy (GameObject[] enemys, string nameCatorgaryEnemy)
 	{
 		for (int i=0; i<enemys.Length; i++) {
 			GameObject enemy = enemys [i];
