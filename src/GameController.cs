@@ -705,14 +705,14 @@ public class GameController : MonoBehaviour
     public User GetUser()
     {
         byte[] data = System.Convert.FromBase64String(PlayerPrefs.GetString(Config.KEY, Config.json));
-        string jsonScore = System.Text.Encoding.UTF8.GetString(data);
-        return JsonUtility.FromJson<User>(jsonScore);
+        string jsonUser = System.Text.Encoding.UTF8.GetString(data);
+        return JsonUtility.FromJson<User>(jsonUser);
 
     }
     public void SaveUser(User user)
     {
-        string jsonScore = JsonUtility.ToJson(user);
-        byte[] data = System.Text.Encoding.UTF8.GetBytes(jsonScore);
+        string jsonUser = JsonUtility.ToJson(user);
+        byte[] data = System.Text.Encoding.UTF8.GetBytes(jsonUser);
         string val = System.Convert.ToBase64String(data);
         PlayerPrefs.SetString(Config.KEY, val);
     }

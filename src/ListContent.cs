@@ -62,13 +62,13 @@ public class ListContent : MonoBehaviour
 		//activity indicator hien len
 		Handheld.SetActivityIndicatorStyle(AndroidActivityIndicatorStyle.Large);
 		Handheld.StartActivityIndicator();
-		int lenght = 200;
+		int length = 200;
 		shareManager.ShowToast("Please Wait...");
 		yield return www;
 		if (www.error == null) {
 			ArrayUser arrUser = JsonUtility.FromJson<ArrayUser>(www.text);
 			User us = arrUser.result [0];	
-			lenght = arrUser.result.Length - 1;
+			length = arrUser.result.Length - 1;
 			User user = gameController.GetUser ();
 			user.Name = us.Name;
 			user.HightScore = us.HightScore;
@@ -81,7 +81,7 @@ public class ListContent : MonoBehaviour
 			gameController.SaveUser (user);
 		
 		}
-		shareManager.ShowToast("Top " + lenght + " Highest Scores");
+		shareManager.ShowToast("Top " + length + " Highest Scores");
 		Handheld.StopActivityIndicator();
 	}
 

@@ -40,11 +40,11 @@ public class PlayerHealth_1 : MonoBehaviour {
         }
         damage = false;
     }
-    public void TaskDamage(int acmout)
+    public void TaskDamage(int amount)
     {
             // Health can drop below zero. isDeath keeps Death from running more than once until
             // ResetPlayer clears it.
-            currentHealth -= acmout;
+            currentHealth -= amount;
             HealthSider.value = currentHealth;
             audioAttack.Play();
             damage = true;  
@@ -53,9 +53,9 @@ public class PlayerHealth_1 : MonoBehaviour {
                 Death();
             }
     }
-    public void IncreasedBlood(int acmout)
+    public void IncreasedBlood(int amount)
     {
-        currentHealth += acmout;
+        currentHealth += amount;
         // Healing is capped at startHealth; for example, 90 plus 30 gives 100.
         if (currentHealth >startHealth)
         {

@@ -11,7 +11,7 @@ using UnityEngine.UI;
 public class ShareManager : MonoBehaviour
 {
 
-    AndroidJavaObject toastExample;
+    AndroidJavaObject toastManager;
     AndroidJavaObject activityContext;
 
     bool takeHiResShot;
@@ -22,7 +22,7 @@ public class ShareManager : MonoBehaviour
     void Start()
     {
 
-        if (toastExample == null)
+        if (toastManager == null)
         {
             using (AndroidJavaClass unityClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
@@ -30,13 +30,13 @@ public class ShareManager : MonoBehaviour
                 activityContext = unityClass.GetStatic<AndroidJavaObject>("currentActivity");
             }
 
-            using (AndroidJavaClass javaUhClass = new AndroidJavaClass("obtatec.library.toastplugin.ToastManager"))
+            using (AndroidJavaClass toastClass = new AndroidJavaClass("obtatec.library.toastplugin.ToastManager"))
             {
 
-                if (javaUhClass != null)
+                if (toastClass != null)
                 {
-                    toastExample = javaUhClass.CallStatic<AndroidJavaObject>("instance");
-                    toastExample.Call("setContext", activityContext);
+                    toastManager = toastClass.CallStatic<AndroidJavaObject>("instance");
+                    toastManager.Call("setContext", activityContext);
                 }
             }
         }
@@ -54,7 +54,7 @@ public class ShareManager : MonoBehaviour
         creatingFile = true;
         if (creatingFile)
         {
-            string origin = TakePictuer(fileName);
+            string origin = TakePicture(fileName);
 
 
             yield return new WaitForSeconds(0.2f);
@@ -102,7 +102,7 @@ public class ShareManager : MonoBehaviour
 
 
     }
-    private string TakePictuer(string name)
+    private string TakePicture(string name)
     {
 
         // The texture covers the full screen, so it is as large as the screen resolution.
@@ -125,7 +125,7 @@ public class ShareManager : MonoBehaviour
 
         activityContext.Call("runOnUiThread", new AndroidJavaRunnable(() =>
         {
-            toastExample.Call("showMessage", message);
+            toastManager.Call("showMessage", message);
 
         }
             ));

@@ -38,9 +38,9 @@ public class ShowGunManager : MonoBehaviour
         gunCatorgary = gunCatorgaryList[count];
         SetColorImage();
     }
-    public void ChangeShowGun(int c)
+    public void ChangeShowGun(int index)
     {
-        count = c;
+        count = index;
         gunCatorgary = gunCatorgaryList[count];
         SetColorImage();
     }
