@@ -42,9 +42,9 @@ public class ScoreManager : MonoBehaviour
     /// Every coin pickup writes the user straight to PlayerPrefs, so the balance survives a quit in
     /// the middle of a run.
     /// </summary>
-    public static void SetMoney(float sc)
+    public static void SetMoney(float amount)
     {
-        money += sc;
+        money += amount;
         User user = gameController.GetUser();
         user.Money = money;
         gameController.SaveUser(user);
@@ -63,9 +63,9 @@ public class ScoreManager : MonoBehaviour
     /// <summary>
     /// Sets an absolute balance rather than adding to it, and does not save the user.
     /// </summary>
-    public static void SetMoneyWhenBuy(float sc)
+    public static void SetMoneyWhenBuy(float balance)
     {
-        money = sc;
+        money = balance;
         if (money > 10000000000)
         {
             textMoney.text = "9999999999+";
